@@ -77,6 +77,12 @@ namespace KGnSewebBD.Tests
 
             Assert.Equal(1, kactus.ProgramLogin(new object[] { "ADMIN", "otra" }, out salida, out error));
             Assert.Equal("Usuario o clave no validos", error);
+
+            // Se pierde el servidor: el login falla con el texto del error
+            servidor.Host.Close();
+            Assert.Equal(1, kactus.ProgramLogin(new object[] { "ADMIN", "admin123" }, out salida, out error));
+            Assert.NotEmpty(error);
+            servidor.Reabrir();
         }
 
         [Fact]

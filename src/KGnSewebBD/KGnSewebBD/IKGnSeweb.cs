@@ -7,7 +7,7 @@ namespace KGnSewebBD
     [Guid("BE74CA41-EFAA-45CD-93F7-4C344FF6FBAF")]
     public interface IKGnSeweb
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStPuerto);
         int ProgramLogin(Object p_data_in, out Object p_data_out, out string p_txtError);
 
         int Generic(Object pDataIN, out Object pDataOUT);

@@ -22,7 +22,7 @@ namespace KGnSewebBD
         object g_data_in;
         object g_data_out;
         string g_Txterror;
-        string g_valueA, g_valueB;
+        string g_Servidor, g_Puerto;
         string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         #region Constructor
@@ -33,19 +33,19 @@ namespace KGnSewebBD
 
         private void InicializaServer ()
         {
-            Set_Appserver (g_valueA, g_valueB);
+            Set_Appserver (g_Servidor, g_Puerto);
             if (ProgramLogin (g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException (g_Txterror);
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStPuerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_Servidor = pStServidor;
+            g_Puerto = pStPuerto;
 
-            com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKGnSewebWCF>(valueA, valueB).Channel;
+            com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKGnSewebWCF>(pStServidor, pStPuerto).Channel;
         }
 
         void OnChannelFaulted(object sender, EventArgs e)

@@ -76,16 +76,16 @@ namespace KGnSewebBD
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
-            object valuee;
+            object devolver;
             try
             {
-                valuee = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                devolver = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 
-                if (valuee == null)
+                if (devolver == null)
                 { return DBNull.Value; }
                 else
                 {
-                    return valuee;
+                    return devolver;
                 }
             }
             catch (FaultException ex)
@@ -96,23 +96,23 @@ namespace KGnSewebBD
             {
                 InicializaServer();
 
-                object valueee = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                devolver = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
 
-                if (valueee == null)
+                if (devolver == null)
                 { return DBNull.Value; }
                 else 
-                { return valueee; }
+                { return devolver; }
             }
             catch (TimeoutException)
             {
                 InicializaServer();
 
-                object valueee = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                devolver = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
 
-                if (valueee == null)
+                if (devolver == null)
                 { return DBNull.Value; }
                 else
-                { return valueee; }
+                { return devolver; }
             }
             catch (Exception ex)
             {
@@ -325,9 +325,9 @@ namespace KGnSewebBD
                 g_data_in = p_data_in;
                 object[] Data = (object[])p_data_in;
                 object[] Valores;
-                int aa = com.ProgramLogin(Data, out Valores,out p_txtError);
+                int Resp = com.ProgramLogin(Data, out Valores,out p_txtError);
                 p_data_out = Valores;
-                return aa;
+                return Resp;
             }
             catch (FaultException ex)
             {
@@ -353,23 +353,23 @@ namespace KGnSewebBD
 
         public int Generic(object pDataIN, out object pDataOUT)
         {
-            object[] laVariable;
+            object[] parametros;
 
             if (pDataIN is DBNull)
             {
-                laVariable = new object[1];
-                laVariable[0] = "";
+                parametros = new object[1];
+                parametros[0] = "";
             }
             else
             {
-                laVariable = (object[])pDataIN;
+                parametros = (object[])pDataIN;
             }
             try
             {
                 object[] Valores;
-                int aa = com.Generic(laVariable, out Valores);
+                int Resp = com.Generic(parametros, out Valores);
                 pDataOUT = Valores;
-                return aa;
+                return Resp;
             }
             catch (FaultException ex)
             {
@@ -443,9 +443,9 @@ namespace KGnSewebBD
         {
             try 
 	        {	        
-                object[] laVariable = (object[])pArrPrograma;
+                object[] programas = (object[])pArrPrograma;
                 object[] Valores;
-                com.BuscarPathProgramaArreglo(laVariable, pStParams, pStTipUsua, pStCodUsua, out Valores);
+                com.BuscarPathProgramaArreglo(programas, pStParams, pStTipUsua, pStCodUsua, out Valores);
 		        pDataOUT = Valores;
             }
             catch (FaultException ex)
@@ -471,8 +471,7 @@ namespace KGnSewebBD
             try
             {
                 object[] Data = (object[])pDataIN;
-                int aa = com.GenerarRMT(Data);
-                return aa;
+                return com.GenerarRMT(Data);
             }
             catch (FaultException ex)
             {
